@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// This class holds no behaviour, so attaching it has no effect.
+/// </summary>
+public class DeveloperLogController : MonoBehaviour {
+}
