@@ -147,7 +147,7 @@ public class Bin : BaseItem{
 	void TrashFailSound(TrashType type) {
 		if(type == TrashType.Toxic) {
 			GameSoundManager.Instance.PlaySound("Toxic_to_Bin");
-		} else if(type == TrashType.Toxic) {
+		} else if(type == TrashType.Heap) {
 			GameSoundManager.Instance.PlaySound("Heap_to_Bin");
 		} else {
 			GameSoundManager.Instance.PlaySound("Trash_Item_Fail");

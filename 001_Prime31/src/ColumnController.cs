@@ -56,11 +56,11 @@ public class ColumnController : MonoBehaviour {
 		StartTweens();
 	}
 	void PauseCollumn() {
-		// States other than Pause and InGame leave the tweens as they are.
+		// States other than Pause and Play leave the tweens as they are.
 		if(GameController.Instance.currentStateGame == GameState.Pause) {
 			firstTween.enabled = false;
 			secondTween.enabled = false;
-		} else if (GameController.Instance.currentStateGame == GameState.InGame) {
+		} else if (GameController.Instance.currentStateGame == GameState.Play) {
 			firstTween.enabled = true;
 			secondTween.enabled = true;
 		}
@@ -149,7 +149,7 @@ public class ColumnController : MonoBehaviour {
 	
 	public void NextTrashItemForTutorial (TrashItem target) {
 		List<TrashItem> items = new List<TrashItem>(Array.FindAll<TrashItem>(transform.GetComponentsInChildren<TrashItem>(), 
-		                                                                p => p.CurrentState == ItemState.Default && p.transform.position.y > 1.0f));
+		                                                                p => p.CurrentState == ItemState.Idle && p.transform.position.y > 1.0f));
 		if(items.Count > 0) {
 			items.Sort(delegate(TrashItem a, TrashItem b) { return (a.transform.position.y).CompareTo(b.transform.position.y); });
 			

@@ -128,7 +128,7 @@ public class SettingConfig : JsonInterface
     public int showRateUsGap;
     public int toxicItemSpawnFrequency;
     public int heapSpawnFrequency;
-    public List<LevelConfig> levelList = new List<LevelConfig>();
+    public List<LevelConfig> levelConfig = new List<LevelConfig>();
     public List<ComboPointsConfig> comboConfigs = new List<ComboPointsConfig>();
     public List<ScoreCointsConfig> scoreCoinsConfig = new List<ScoreCointsConfig>();
     public List<UpdatePopUpShowTable> updatePopUpShowTable = new List<UpdatePopUpShowTable>();
@@ -183,7 +183,7 @@ public class SettingConfig : JsonInterface
         if(json.Contains("HeapSpawnFrequency"))
             heapSpawnFrequency = (int)json["HeapSpawnFrequency"];
         if(json.Contains("levels"))
-            levelList = ((ArrayList)json["levels"]).toList<LevelConfig>();
+            levelConfig = ((ArrayList)json["levels"]).toList<LevelConfig>();
         if(json.Contains("CoinsWatchAd"))
             coinsWatchAd = (int)json["CoinsWatchAd"];
         if(json.Contains("ShowIAPDialog"))
@@ -234,7 +234,7 @@ public class SettingConfig : JsonInterface
         json["ScoreCoinsBalanse"] = scoreCoinsConfig;
         json["ToxicItemSpawnFrequency"] = toxicItemSpawnFrequency;
         json["HeapSpawnFrequency"] = heapSpawnFrequency;
-        json["levels"] = levelList;
+        json["levels"] = levelConfig;
         json["pushTimeDays"] = pushTimeDays;
         json["CoinsWatchAd"] = coinsWatchAd;
         json["ShowIAPDialog"] = showIAPDialog;

@@ -134,7 +134,7 @@ public class TutorialController : MonoBehaviour
 		Time.timeScale = 0;
 		if (popup != null)
 		{
-			popup.ShowTutorial(trashItem.transform, TutorialPopups.LearPlay);
+			popup.ShowTutorial(trashItem.transform, TutorialPopups.LearnToPlay);
 		}
 	}
 
@@ -192,8 +192,8 @@ public class TutorialController : MonoBehaviour
 	
 	/// <summary>
 	/// Checks run in priority order: learn-to-play, then heap, then toxic. A queued item triggers
-	/// its tutorial once it is active, falling and below upBoard (y 0.77). Items that are inactive
-	/// or no longer falling are dropped from the queue.
+	/// its tutorial once it is active, Idle in its slot and below upBoard (y 0.77). Items that are inactive
+	/// or no longer Idle are dropped from the queue.
 	/// </summary>
 	void Update()
 	{
@@ -201,7 +201,7 @@ public class TutorialController : MonoBehaviour
 		{
 			for (int i = 0; i < lastItems.size; i++)
 			{
-				if (lastItems[i].gameObject.activeSelf && lastItems[i].dragDropItem.CurrentItemState == ItemState.Falling)
+				if (lastItems[i].gameObject.activeSelf && lastItems[i].dragDropItem.CurrentItemState == ItemState.Idle)
 				{
 					if (lastItems[i].transform.position.y < upBoard)
 					{
@@ -223,7 +223,7 @@ public class TutorialController : MonoBehaviour
 		{
 			for (int i = 0; i < heapItems.size; i++)
 			{
-				if (heapItems[i].gameObject.activeSelf && heapItems[i].dragDropItem.CurrentItemState == ItemState.Falling)
+				if (heapItems[i].gameObject.activeSelf && heapItems[i].dragDropItem.CurrentItemState == ItemState.Idle)
 				{
 					if (heapItems[i].transform.position.y < upBoard)
 					{
@@ -243,7 +243,7 @@ public class TutorialController : MonoBehaviour
 		{
 			for (int i = 0; i < toxicItems.size; i++)
 			{
-				if (toxicItems[i].gameObject.activeSelf && toxicItems[i].dragDropItem.CurrentItemState == ItemState.Falling)
+				if (toxicItems[i].gameObject.activeSelf && toxicItems[i].dragDropItem.CurrentItemState == ItemState.Idle)
 				{
 					if (toxicItems[i].transform.position.y < upBoard)
 					{
@@ -264,7 +264,7 @@ public class TutorialController : MonoBehaviour
 	{
 		// Shows only at game start, while playing, and when exactly one game over has been
 		// counted.
-		if (GameSettings.Instance.IsPlaySlideGrabTutorial && GameController.Instance.currentStateGame == GameState.PlaingGame && countGame == 1)
+		if (GameSettings.Instance.IsPlaySlideGrabTutorial && GameController.Instance.currentStateGame == GameState.Play && countGame == 1)
 		{
 			SlideGrabTutorial();
 		}

@@ -1,0 +1,6 @@
+public enum TutorialPopups {
+	LearnToPlay,
+	HeapItem,
+	ToxicItem,
+	BinFull
+}
