@@ -15,6 +15,8 @@ public static class Program
 
 	public static void Main()
 	{
+		// A fixed seed, so that the same input plays the same round.
+		UnityEngine.Random.InitState(1);
 		GameScene.Build();
 		string line;
 		while ((line = Console.ReadLine()) != null)
