@@ -298,8 +298,9 @@ public static class GameScene
 	}
 
 	/// <summary>
-	/// Two parts of 11 slots, 256 pixels apart; a part at local y -2816 fills the screen from its
-	/// top, so a new part enters from above as the other leaves below the bins.
+	/// Two parts of 11 slots, 256 pixels apart and ordered from the top; a part at local y -2816
+	/// fills the screen from its top, so a new part enters from above as the other leaves below the
+	/// bins.
 	/// </summary>
 	static void BuildColumns()
 	{
@@ -321,7 +322,7 @@ public static class GameScene
 		part.AddComponent<TweenPosition>().enabled = false;
 		for (int k = 0; k < 11; k++)
 		{
-			var slot = Widget<UIWidget>("Slot" + k, part.transform, 1, 0, k * 256, 256);
+			var slot = Widget<UIWidget>("Slot" + k, part.transform, 1, 0, (10 - k) * 256, 256);
 			Box(slot.gameObject, 256, 256);
 			slot.gameObject.AddComponent<UIDragDropContainer>();
 			var controller = slot.gameObject.AddComponent<SlotController>();

@@ -5,7 +5,7 @@ public class DragDropTests : GameTest
 {
 	static Transform Slot(int column, int k)
 	{
-		return GameScene.ColumnControllers[column].FirstPart.transform.GetChild(k);
+		return GameScene.ColumnControllers[column].FirstPart.transform.GetChild(10 - k);
 	}
 
 	static void Swipe(Component c, float dx, float dy, float seconds = 0.1f)

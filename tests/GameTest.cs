@@ -70,12 +70,13 @@ public abstract class GameTest : IDisposable
 
 	/// <summary>
 	/// Puts a pooled item of the type in a slot of a column's on-screen part, as a column fills
-	/// its slots. Slot 4 sits at the bins' height; each slot above is 256 pixels higher.
+	/// its slots. Slots count from the bottom: slot 4 sits at the bins' height, each slot above is
+	/// 256 pixels higher.
 	/// </summary>
 	protected static TrashItem Place(int column, int slot, TrashType type)
 	{
 		var item = CacheManager.Instance.NextItem();
-		item.parent = GameScene.ColumnControllers[column].FirstPart.transform.GetChild(slot);
+		item.parent = GameScene.ColumnControllers[column].FirstPart.transform.GetChild(10 - slot);
 		item.localPosition = Vector3.zero;
 		item.localScale = Vector3.one;
 		var trash = item.GetComponent<TrashItem>();

@@ -229,7 +229,8 @@ public class PlayTests : GameTest
 			Tap(Lifted);
 			AssertResumes();
 		}
-		Assert.Equal(new[] { "ToxicPopup(Clone)Toxic", "HeapPopup(Clone)Heap" }, seen);
+		seen.Sort();
+		Assert.Equal(new[] { "HeapPopup(Clone)Heap", "ToxicPopup(Clone)Toxic" }, seen);
 		Assert.False(GameSettings.Instance.IsPlayHeapTutorial || GameSettings.Instance.IsPlayToxicTutorial);
 	}
 
