@@ -49,19 +49,20 @@ public class PlayerInfo {
 	}
 
 	public void SetScores(int score, int bestScore) {
-		Score = score;
-		BestScore = bestScore;
+		PlayerPrefsExt.SetInt("Score", score);
+		Set("BestScore", bestScore);
 	}
 
 	/// <summary>
-	/// bestScore -1 keeps the stored best; gameCoins is what the last round earned.
+	/// bestScore -1 keeps the stored best; gameCoins is what the last round earned. The prefs are
+	/// written to storage once, with the last value.
 	/// </summary>
 	public void SetData(int coins, int balanceInGames, int score, int bestScore, int gameCoins) {
-		Balance = coins;
-		BalanceInGames = balanceInGames;
-		Score = score;
+		PlayerPrefsExt.SetInt("Balance", coins);
+		PlayerPrefsExt.SetInt("BalanceInGames", balanceInGames);
+		PlayerPrefsExt.SetInt("Score", score);
 		if(bestScore != -1)
-			BestScore = bestScore;
+			PlayerPrefsExt.SetInt("BestScore", bestScore);
 		Set("GameCoins", gameCoins);
 	}
 
