@@ -55,6 +55,23 @@ public class DragDropTests : GameTest
 		Assert.Equal("2/10", Label(1));
 	}
 
+	/// A tapped toxic item leaves its effect in the slot for a moment; the stack stops there.
+	[Fact]
+	public void DragAboveAFreshEffectGathersTheStackDownToIt()
+	{
+		Play();
+		Still();
+		Wait(2);
+		var top = Place(0, 10, TrashType.Food);
+		var second = Place(0, 9, TrashType.Food);
+		Tap(Place(0, 8, TrashType.Toxic));
+		var below = Place(0, 7, TrashType.Food);
+		Drag(top, At(GameScene.Bins[0]), 0.6f);
+		Wait(1);
+		Assert.Equal(ItemState.InCache, second.CurrentState);
+		Assert.Equal(ItemState.Idle, below.CurrentState);
+	}
+
 	/// The stack ends at the first item of another type.
 	[Fact]
 	public void FlickSendsTheItemWithTheSameTypeItemsBelowAsOneStack()

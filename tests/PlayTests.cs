@@ -91,7 +91,8 @@ public class PlayTests : GameTest
 		Wait(2);
 		Assert.Equal("0", Lives);
 		Assert.Equal(GameState.GameOver, Game.currentStateGame);
-		Assert.Contains("GameOver", Messages);
+		Assert.Equal(new[] { "GameOver" }, Messages);
+		Assert.Equal(new[] { 1, 1 }, new[] { PlayerInfo.Instance.GamesPlayed, PlayerPrefsExt.GetInt("CountGameForTutorial") });
 	}
 
 	[Fact]
@@ -107,6 +108,24 @@ public class PlayTests : GameTest
 		Assert.InRange(items.Count, 2, 3);
 		Assert.All(items, i => Assert.InRange((i.transform.position - at).magnitude, 0.26f, 0.27f));
 		Assert.All(items, i => Assert.NotEqual(TrashType.Heap, i.TypeOfTrash));
+	}
+
+	/// <summary>
+	/// A heap at the top with one empty slot in reach splits into one piece.
+	/// </summary>
+	[Fact]
+	public void HeapTapWithFewEmptySlotsSplitsIntoFewerPieces()
+	{
+		StillPlay();
+		for (int c = 0; c < GameScene.Columns; c++)
+			for (int s = 0; s < 11; s++)
+				if (c > 0 || s < 9)
+					Place(c, s, TrashType.Food);
+		var heap = Place(0, 10, TrashType.Heap);
+		Tap(heap);
+		Wait(0.5f);
+		Assert.Equal(ItemState.InCache, heap.CurrentState);
+		Assert.NotNull(GameScene.ColumnControllers[0].FirstPart.transform.GetChild(1).GetComponentInChildren<TrashItem>());
 	}
 
 	[Fact]

@@ -845,7 +845,7 @@ public class DragDropItem : UIDragDropItem
                 itemsForHeap.Add(trItem);
             else
             {
-                cancelTrasItem = trItem.transform;
+                cancelTrasItem = (trItem != null) ? trItem.transform : sl.transform;
                 break;
             }
 

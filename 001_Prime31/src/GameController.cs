@@ -351,9 +351,8 @@ public class GameController : MonoBehaviour
             if (trash.configurate.typeOfTrash == TrashType.Toxic)
             {
                 gameEndWithToxic = true;
-                // ShowHUDScore sees 0 lives and runs GameOver.
+                // The ShowHUDScore below sees 0 lives and runs GameOver.
                 lives = 0;
-                ShowHUDScore();
             }
             else if ((bin.trashType == (trash.configurate.typeOfTrash) && isFull == false))
             {

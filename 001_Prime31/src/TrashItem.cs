@@ -155,8 +155,9 @@ public class TrashItem : BaseItem
 
     private void ChoseRandomSlots()
     {
-        // The integer Random.Range excludes its maximum, so a heap splits into 2 or 3 pieces.
-        int count = UnityEngine.Random.Range(2, 4);
+        // The integer Random.Range excludes its maximum, so a heap splits into 2 or 3 pieces, or
+        // into as many as there are empty slots found.
+        int count = Math.Min(UnityEngine.Random.Range(2, 4), spawnList.size);
         for (int i = 0; i < count; i++)
         {
             var currentGameObject = ReturnNearElement();
