@@ -142,6 +142,19 @@ public class ShopTests : GameTest
 		Assert.Equal(10, Balance);
 	}
 
+	[Fact]
+	public void CoinsSpentAfterGameOverStaySpentInTheNextRound()
+	{
+		PlayerInfo.Instance.Balance = 300;
+		Play();
+		Program.Run("decline");
+		Wait(0.5f);
+		Tap(Upgrade(4).UpdateInfo(Chain("bin_food")));
+		Program.Run("again");
+		Assert.Equal("250", Coins);
+		Assert.Equal(250, Balance);
+	}
+
 	/// <summary>
 	/// A coin pack stays buyable, an owned or free product isn't sold again, no-ads is remembered.
 	/// </summary>

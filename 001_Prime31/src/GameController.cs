@@ -226,6 +226,7 @@ public class GameController : MonoBehaviour
         Messenger.AddListener<GameObject, GameObject, bool>("VerifyTypes", VerifyTypes);
         Messenger.AddListener<int>("AddScore", AddScore);
         Messenger.AddListener<int>("AddCoins", AddCoins);
+        Messenger.AddListener<int, bool>("OnBalance", OnBalance);
         Messenger.AddListener("BinRecycle", BinRecycle);
         ResetValues();
         ShowHUDScore();
@@ -250,6 +251,7 @@ public class GameController : MonoBehaviour
         Messenger.RemoveListener<GameObject, GameObject, bool>("VerifyTypes", VerifyTypes);
         Messenger.RemoveListener<int>("AddScore", AddScore);
         Messenger.RemoveListener<int>("AddCoins", AddCoins);
+        Messenger.RemoveListener<int, bool>("OnBalance", OnBalance);
         Messenger.RemoveListener("BinRecycle", BinRecycle);
         ResetValues();
         Collider2DActive(true);
@@ -281,6 +283,15 @@ public class GameController : MonoBehaviour
         GameCoins = GameCoins + coinst;
         AchievementsManager.Instance.IncrementParameterValue(AchievementParameters.COLLECTED_COINS, coinst);
         ShowHUDScore();
+    }
+
+    /// <summary>
+    /// A balance announced through "OnBalance" (a purchase, a reset) becomes the whole balance,
+    /// so that SaveData keeps it. The HUD shows it at the next round.
+    /// </summary>
+    private void OnBalance(int balance, bool flag)
+    {
+        Coins = balance;
     }
 
     private void AddScore(int scoret)

@@ -44,7 +44,8 @@ public class ShopManager {
 
 	/// <summary>
 	/// Pays in coins from the balance, or through the billing store for a real-money price, then
-	/// hands the product on and marks it bought (coin packs stay buyable). A purchase that can't be
+	/// hands the product on and marks it bought (coin packs stay buyable). A changed balance is
+	/// announced through "OnBalance". A purchase that can't be
 	/// paid changes nothing. The product is handed on before it is marked, so a manager loaded by
 	/// the hand-on doesn't count it twice.
 	/// </summary>
@@ -55,6 +56,7 @@ public class ShopManager {
 			if(PlayerInfo.Instance.Balance < product.internalPrice)
 				return;
 			PlayerInfo.Instance.Balance -= product.internalPrice;
+			Messenger.Broadcast("OnBalance", PlayerInfo.Instance.Balance, false);
 		} else if(!BillingStore.Purchase(product.sku)) {
 			return;
 		}
@@ -69,6 +71,7 @@ public class ShopManager {
 		} else if(product.sku.Contains("coins")) {
 			foreach(Item item in product.items)
 				PlayerInfo.Instance.Balance += item.quantity;
+			Messenger.Broadcast("OnBalance", PlayerInfo.Instance.Balance, false);
 			return;
 		} else if(product.sku.Contains("noads")) {
 			PlayerPrefsExt.SetInt("NoAdsBouth", 1);
