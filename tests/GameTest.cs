@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -16,7 +17,7 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest()
 	{
-		Host.Reset();
+		NewLaunch();
 		PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "game-tests-prefs.json");
 		PlayerPrefs.DeleteAll();
 		UnityEngine.Random.InitState(3);
@@ -38,6 +39,15 @@ public abstract class GameTest : IDisposable
 	void OnGameOver()
 	{
 		Messages.Add("GameOver");
+	}
+
+	/// <summary>
+	/// The app starts again: the engine's objects go and PlayerInfo is made anew, counting the launch.
+	/// </summary>
+	protected static void NewLaunch()
+	{
+		Host.Reset();
+		typeof(PlayerInfo).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
 	/// <summary>

@@ -157,25 +157,24 @@ public class ServiceTests : GameTest
 	}
 
 	/// <summary>
-	/// No interstitial before the start delay, within the interval after one, on the first launch or with no-ads.
+	/// No interstitial before the start delay, on the first launch, within the interval after one or with no-ads.
 	/// </summary>
 	[Fact]
 	public void InterstitialWaitsForTimeLaunchesAndNoAds()
 	{
-		PlayerPrefsExt.SetInt("SessionLaunches", 1);
 		Play();
 		Assert.Equal(0, Shown);
-		var ads = CharboostManager.Instance;
 		GameSettings.Instance.chartBoostDelayAtStart = 0;
 		Messenger.Broadcast("SettingsLoaded");
-		ads.ShowInterstitial();
+		CharboostManager.Instance.ShowInterstitial();
+		Assert.Equal(0, Shown);
+		NewLaunch();
+		Play();
+		Assert.Equal(1, Shown);
+		var ads = CharboostManager.Instance;
 		ads.ShowInterstitial();
 		Assert.Equal(1, Shown);
 		Messenger.Broadcast("SettingsLoaded");
-		PlayerPrefsExt.SetInt("SessionLaunches", 0);
-		ads.ShowInterstitial();
-		Assert.Equal(1, Shown);
-		PlayerPrefsExt.SetInt("SessionLaunches", 1);
 		BillingStore.Paid = true;
 		ShopManager.Instance.Purchase(ShopManager.Instance.products.Find(p => p.sku == "noads"));
 		ads.ShowInterstitial();

@@ -1,6 +1,6 @@
 /// <summary>
 /// Lazy singleton over PlayerPrefs: every value is read and written there. Takes the balance
-/// announced with "OnBalance" and counts each launch under "SessionLaunches".
+/// announced with "OnBalance" and counts the earlier launches under "SessionLaunches".
 /// </summary>
 public class PlayerInfo {
 	private static PlayerInfo _instance;
@@ -15,7 +15,7 @@ public class PlayerInfo {
 
 	PlayerInfo() {
 		Messenger.AddListener<int, bool>("OnBalance", OnBalance);
-		Set("SessionLaunches", PlayerPrefsExt.GetInt("SessionLaunches", 0) + 1);
+		Set("SessionLaunches", PlayerPrefsExt.GetInt("SessionLaunches", -1) + 1);
 	}
 
 	public int Score {
