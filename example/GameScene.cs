@@ -109,6 +109,7 @@ public static class GameScene
 		tutorials.ToxicPopup = TutorialPopupPrefab("ToxicPopup");
 		tutorials.ReloadBinPopup = TutorialPopupPrefab("ReloadBinPopup");
 		tutorials.SlideGrabPopup = TutorialPopupPrefab("SlideGrabPopup");
+		ResumeButton(tutorials.SlideGrabPopup);
 		tutorials.UpgradePopup = UpgradePopupPrefab = UpgradePrefab();
 		tutorials.ItemUnlockedPopup = UnlockPopupPrefab = UnlockPrefab();
 	}
@@ -149,6 +150,17 @@ public static class GameScene
 		popup.scoreItem = Widget<UILabel>("ScoreItem", go.transform, 53);
 		popup.coinsItem = Widget<UILabel>("CoinsItem", go.transform, 53);
 		return go;
+	}
+
+	/// <summary>
+	/// The slide-grab popup has no target to tap: its button, 300 pixels below the centre, closes it
+	/// and resumes the game.
+	/// </summary>
+	static void ResumeButton(GameObject popup)
+	{
+		var button = Widget<UIWidget>("Button", popup.transform, 54, 0, -300, 300);
+		Box(button.gameObject, 300, 300);
+		button.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(popup.GetComponent<TutorialPopup>(), "ClosePopupWithResume"));
 	}
 
 	static GameObject UpgradePrefab()

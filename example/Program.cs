@@ -47,11 +47,24 @@ public static class Program
 			case "tap/3": Drag(Number(w[1]), Number(w[2]), Number(w[1]), Number(w[2]), 0); return "";
 			case "drag/6": Drag(Number(w[1]), Number(w[2]), Number(w[3]), Number(w[4]), Number(w[5])); return "";
 			case "show/1": return Show();
-			case "restore/1": PopupStack.Instance.ClosePopup(); GameController.Instance.RestoreLives(1); return "";
-			case "decline/1": PopupStack.Instance.ClosePopup(); GameController.Instance.GameOver(true, 0); return "";
+			case "restore/1": return SaveMe(() => GameController.Instance.RestoreLives(1));
+			case "decline/1": return SaveMe(() => GameController.Instance.GameOver(true, 0));
 			case "again/1": GameController.Instance.OnReloadScene(); return "";
 		}
 		throw new FormatException();
+	}
+
+	/// <summary>
+	/// The save-me popup's buttons act only while it is the open popup: the button closes it, then acts.
+	/// </summary>
+	static string SaveMe(Action act)
+	{
+		var popup = PopupStack.CurrentPopup;
+		if (popup == null || popup.name != GameScene.Controller.save_MePopup.name + "(Clone)")
+			return "the save-me popup is not open\n";
+		PopupStack.Instance.ClosePopup();
+		act();
+		return "";
 	}
 
 	static float Number(string text)

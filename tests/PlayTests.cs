@@ -200,7 +200,7 @@ public class PlayTests : GameTest
 	{
 		StillPlay();
 		Throw(TrashType.Food);
-		Program.Run("decline");
+		Game.GameOver(true, 0);
 		Wait(0.5f);
 		var played = PlayerInfo.Instance.GamesPlayed;
 		Program.Run("again");
@@ -273,17 +273,20 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void SlideGrabTutorialOpensAtTheStartOfTheSecondRound()
+	public void SlideGrabTutorialOpensAtTheStartOfTheSecondRoundAndItsButtonResumes()
 	{
 		Play(tutorials: true);
 		Assert.Null(Popup);
-		Program.Run("decline");
+		Game.GameOver(true, 0);
 		Wait(0.5f);
-		Host.Reset();
+		NewLaunch();
 		Play(tutorials: true);
 		Assert.Equal("SlideGrabPopup(Clone)", Popup);
 		Assert.Equal(0, Time.timeScale);
 		Assert.False(GameSettings.Instance.IsPlaySlideGrabTutorial);
+		Wait(0.5f);
+		Tap(PopupStack.CurrentPopup.GetComponentInChildren<UIButton>());
+		AssertResumes();
 	}
 
 	[Fact]

@@ -147,7 +147,7 @@ public class ShopTests : GameTest
 	{
 		PlayerInfo.Instance.Balance = 300;
 		Play();
-		Program.Run("decline");
+		GameController.Instance.GameOver(true, 0);
 		Wait(0.5f);
 		Tap(Upgrade(4).UpdateInfo(Chain("bin_food")));
 		Program.Run("again");
