@@ -226,7 +226,7 @@ public class PlayTests : GameTest
 		Drag(item, At(item) + new Vector2(0, -100));
 		Assert.NotNull(item.transform.parent.GetComponent<SlotController>());
 		AssertResumes();
-		Host.Reset();
+		NewLaunch();
 		Play(tutorials: true);
 		Wait(5);
 		Assert.Null(Popup);

@@ -44,10 +44,10 @@ public class ShopManager {
 
 	/// <summary>
 	/// Pays in coins from the balance, or through the billing store for a real-money price, then
-	/// hands the product on and marks it bought (coin packs stay buyable). A changed balance is
-	/// announced through "OnBalance". A purchase that can't be
-	/// paid changes nothing. The product is handed on before it is marked, so a manager loaded by
-	/// the hand-on doesn't count it twice.
+	/// hands the product on and marks it bought (coin packs stay buyable). A new balance goes
+	/// through "OnBalance", which PlayerInfo stores and the round's controller takes. A purchase
+	/// that can't be paid changes nothing. The product is handed on before it is marked, so a
+	/// manager loaded by the hand-on doesn't count it twice.
 	/// </summary>
 	public void Purchase(Product product) {
 		if(product == null || IsProductBought(product.sku, true))
@@ -55,8 +55,7 @@ public class ShopManager {
 		if(product.internalPrice > 0) {
 			if(PlayerInfo.Instance.Balance < product.internalPrice)
 				return;
-			PlayerInfo.Instance.Balance -= product.internalPrice;
-			Messenger.Broadcast("OnBalance", PlayerInfo.Instance.Balance, false);
+			Messenger.Broadcast("OnBalance", PlayerInfo.Instance.Balance - product.internalPrice, false);
 		} else if(!BillingStore.Purchase(product.sku)) {
 			return;
 		}
@@ -69,9 +68,10 @@ public class ShopManager {
 			foreach(Item item in product.items)
 				TrashItemManager.Instance.SetItem(item.sku);
 		} else if(product.sku.Contains("coins")) {
+			int balance = PlayerInfo.Instance.Balance;
 			foreach(Item item in product.items)
-				PlayerInfo.Instance.Balance += item.quantity;
-			Messenger.Broadcast("OnBalance", PlayerInfo.Instance.Balance, false);
+				balance += item.quantity;
+			Messenger.Broadcast("OnBalance", balance, false);
 			return;
 		} else if(product.sku.Contains("noads")) {
 			PlayerPrefsExt.SetInt("NoAdsBouth", 1);
