@@ -22,9 +22,7 @@ public class DragDropTests : GameTest
 	[Fact]
 	public void DraggedItemScoresInItsBinAndASecondCatchPaysTheCombo()
 	{
-		Play();
-		Still();
-		Wait(2);
+		StillPlay();
 		var bin = GameScene.Bins[1];
 		Drag(Place(0, 7, TrashType.Glass), At(bin));
 		Drag(Place(2, 7, TrashType.Glass), At(bin));
@@ -38,9 +36,7 @@ public class DragDropTests : GameTest
 	[Fact]
 	public void WrongTypeDropCostsALifeAndALateCatchPaysNoCombo()
 	{
-		Play();
-		Still();
-		Wait(2);
+		StillPlay();
 		var bin = GameScene.Bins[1];
 		Drag(Place(0, 7, TrashType.Food), At(bin));
 		Wait(1);
@@ -59,9 +55,7 @@ public class DragDropTests : GameTest
 	[Fact]
 	public void DragAboveAFreshEffectGathersTheStackDownToIt()
 	{
-		Play();
-		Still();
-		Wait(2);
+		StillPlay();
 		var top = Place(0, 10, TrashType.Food);
 		var second = Place(0, 9, TrashType.Food);
 		Tap(Place(0, 8, TrashType.Toxic));
@@ -76,9 +70,7 @@ public class DragDropTests : GameTest
 	[Fact]
 	public void FlickSendsTheItemWithTheSameTypeItemsBelowAsOneStack()
 	{
-		Play();
-		Still();
-		Wait(2);
+		StillPlay();
 		var top = Place(0, 10, TrashType.Food);
 		Place(0, 9, TrashType.Food);
 		Place(0, 8, TrashType.Food);
@@ -95,9 +87,7 @@ public class DragDropTests : GameTest
 	[Fact]
 	public void SlowShortOrSidewaysDragIsNoFlick()
 	{
-		Play();
-		Still();
-		Wait(2);
+		StillPlay();
 		var items = new[] { Place(0, 7, TrashType.Food), Place(1, 7, TrashType.Glass), Place(2, 7, TrashType.Paper) };
 		Swipe(items[0], 0, -100, 0.5f);
 		Swipe(items[1], 0, -40);
@@ -115,9 +105,7 @@ public class DragDropTests : GameTest
 	[Fact]
 	public void SwipeDownOnASlotSendsTheNearestItemBelowToTheBin()
 	{
-		Play();
-		Still();
-		Wait(2);
+		StillPlay();
 		var paper = Place(1, 5, TrashType.Paper);
 		Place(1, 7, TrashType.Glass);
 		Swipe(Slot(1, 9), 0, -200);
@@ -131,9 +119,7 @@ public class DragDropTests : GameTest
 	[Fact]
 	public void SwipeRules()
 	{
-		Play();
-		Still();
-		Wait(2);
+		StillPlay();
 		var food = Place(0, 6, TrashType.Food);
 		var glass = Place(1, 6, TrashType.Glass);
 		Place(2, 8, TrashType.Paper);
@@ -154,9 +140,7 @@ public class DragDropTests : GameTest
 	[Fact]
 	public void DroppedItemParksInAnEmptySlotAndSwapsWithAnOccupiedOne()
 	{
-		Play();
-		Still();
-		Wait(2);
+		StillPlay();
 		var food = Place(0, 7, TrashType.Food);
 		Drag(food, At(Slot(1, 7)));
 		Wait(0.5f);
@@ -174,9 +158,7 @@ public class DragDropTests : GameTest
 	[Fact]
 	public void DraggedBinSwapsPlacesWithTheOtherBin()
 	{
-		Play();
-		Still();
-		Wait(2);
+		StillPlay();
 		Bin food = GameScene.Bins[0], glass = GameScene.Bins[1];
 		Transform left = food.transform.parent, right = glass.transform.parent;
 		Drag(food, At(glass));
@@ -194,9 +176,7 @@ public class DragDropTests : GameTest
 	[Fact]
 	public void LeavingTheColumnWithAStackDropsIt()
 	{
-		Play();
-		Still();
-		Wait(2);
+		StillPlay();
 		Place(0, 8, TrashType.Food);
 		Drag(Place(0, 9, TrashType.Food), At(GameScene.Bins[1]), 1);
 		Assert.Equal("25", Score);

@@ -79,6 +79,16 @@ public abstract class GameTest : IDisposable
 	}
 
 	/// <summary>
+	/// Starts a round, stops and empties its columns (Still) and lets two seconds pass.
+	/// </summary>
+	protected static void StillPlay()
+	{
+		Play();
+		Still();
+		Wait(2);
+	}
+
+	/// <summary>
 	/// Puts a pooled item of the type in a slot of a column's on-screen part, as a column fills
 	/// its slots. Slots count from the bottom: slot 4 sits at the bins' height, each slot above is
 	/// 256 pixels higher.

@@ -10,13 +10,6 @@ public class PlayTests : GameTest
 	static TrashItem Lifted { get { return Game.transferingPanel.GetComponentInChildren<TrashItem>(); } }
 	static List<long> Reported { get { return ((GoogleSocial)Social.Active).scores["best_score"]; } }
 
-	static void StillPlay()
-	{
-		Play();
-		Still();
-		Wait(2);
-	}
-
 	/// <summary>
 	/// Drags a new item of the type from slot 8 of a column onto the bin under it.
 	/// </summary>

@@ -21,9 +21,7 @@ public class RoundTests : GameTest
 	[Fact]
 	public void ItemReachingTheBottomFallsIntoItsColumnsBin()
 	{
-		Play();
-		Still();
-		Wait(2);
+		StillPlay();
 		Place(0, 5, TrashType.Food);
 		Place(1, 5, TrashType.Food);
 		GameController.Instance.currentStateGame = GameState.Play;
