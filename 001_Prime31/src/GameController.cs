@@ -119,6 +119,11 @@ public class GameController : MonoBehaviour
     }
 
     /// <summary>
+    /// The part of GameCoins that SaveData has already added to BalanceInGames.
+    /// </summary>
+    private int savedGameCoins;
+
+    /// <summary>
     /// Counts one per item, so a stack of three counts 3.
     /// </summary>
     private int cathTrash = 0;
@@ -448,6 +453,7 @@ public class GameController : MonoBehaviour
         boxColliderGameOver.enabled = false;
         Coins = PlayerInfo.Instance.Balance;
         GameCoins = 0;
+        savedGameCoins = 0;
         Score = 0;
         cathTrash = 0;
         level = 0;
@@ -477,10 +483,12 @@ public class GameController : MonoBehaviour
     public void OnReloadScene()
     {
         Time.timeScale = 1;
+        // A round that ended in game over was counted by WaitAndGameOver.
+        if (currentStateGame != GameState.GameOver)
+            PlayerInfo.Instance.GamesPlayed++;
         SaveData();
         ResetValues();
         ShowHUDScore();
-        PlayerInfo.Instance.GamesPlayed++;
         Messenger.Broadcast("ReloadScene");
     }
 
@@ -556,8 +564,9 @@ public class GameController : MonoBehaviour
     }
 
     /// <summary>
-    /// Also runs when the app pauses, so it can run more than once per round. Passing -1 as the
-    /// best score means there is no new record.
+    /// Also runs when the app pauses, so it can run more than once per round; each run adds to
+    /// BalanceInGames only the coins earned since the last. Passing -1 as the best score means
+    /// there is no new record.
     /// </summary>
     public void SaveData()
     {
@@ -565,8 +574,9 @@ public class GameController : MonoBehaviour
         {
             LeaderBoardsManager.Instance.OnAddScoreToLeaderBoard(Score);
         }
-        PlayerInfo.Instance.SetData(Coins, PlayerInfo.Instance.BalanceInGames + GameCoins, Score,
+        PlayerInfo.Instance.SetData(Coins, PlayerInfo.Instance.BalanceInGames + GameCoins - savedGameCoins, Score,
             Score > PlayerInfo.Instance.BestScore ? Score : -1, GameCoins);
+        savedGameCoins = GameCoins;
     }
 
     #region Game logic
