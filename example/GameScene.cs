@@ -160,7 +160,7 @@ public static class GameScene
 	{
 		var button = Widget<UIWidget>("Button", popup.transform, 54, 0, -300, 300);
 		Box(button.gameObject, 300, 300);
-		button.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(popup.GetComponent<TutorialPopup>(), "ClosePopupWithResume"));
+		button.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(popup.GetComponent<TutorialPopup>(), "ClosePopup"));
 	}
 
 	static GameObject UpgradePrefab()

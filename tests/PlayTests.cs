@@ -121,6 +121,24 @@ public class PlayTests : GameTest
 		Assert.NotNull(GameScene.ColumnControllers[0].FirstPart.transform.GetChild(1).GetComponentInChildren<TrashItem>());
 	}
 
+	/// <summary>
+	/// A heap whose neighbouring slots are full splits into the empty slots two rows away.
+	/// </summary>
+	[Fact]
+	public void HeapTapReachesEmptySlotsBeyondFullNeighbours()
+	{
+		StillPlay();
+		for (int c = 0; c < 3; c++)
+			for (int s = 6; s < 9; s++)
+				if (c != 1 || s != 7)
+					Place(c, s, TrashType.Food);
+		Tap(Place(1, 7, TrashType.Heap));
+		Wait(0.5f);
+		var part = GameScene.ColumnControllers[1].FirstPart.transform;
+		Assert.NotNull(part.GetChild(10 - 5).GetComponentInChildren<TrashItem>());
+		Assert.NotNull(part.GetChild(10 - 9).GetComponentInChildren<TrashItem>());
+	}
+
 	[Fact]
 	public void CatchesMoveThroughLevelsAndDrawToxicAndHeapAtTheirFrequencies()
 	{
@@ -202,7 +220,7 @@ public class PlayTests : GameTest
 		Assert.Equal(1, Time.timeScale);
 		Assert.Equal(new[] { "0", "3", "1" }, new[] { Score, Lives, Coins });
 		Assert.Equal(10, PlayerInfo.Instance.Score);
-		Assert.Equal(played + 1, PlayerInfo.Instance.GamesPlayed);
+		Assert.Equal(new[] { played, 1 }, new[] { PlayerInfo.Instance.GamesPlayed, PlayerInfo.Instance.BalanceInGames });
 		Assert.NotEmpty(GameScene.ColumnControllers[0].GetComponentsInChildren<TrashItem>());
 	}
 
@@ -244,6 +262,24 @@ public class PlayTests : GameTest
 		seen.Sort();
 		Assert.Equal(new[] { "HeapPopup(Clone)Heap", "ToxicPopup(Clone)Toxic" }, seen);
 		Assert.False(GameSettings.Instance.IsPlayHeapTutorial || GameSettings.Instance.IsPlayToxicTutorial);
+	}
+
+	/// <summary>
+	/// A toxic tutorial dismissed by dragging the item leaves it tappable: the tap sends it to the coins.
+	/// </summary>
+	[Fact]
+	public void ToxicTutorialDismissedByDragLeavesTheItemTappable()
+	{
+		GameSettings.Instance.IsPlayLearnToPlay = false;
+		TrashItemManager.Instance.isMakeToxic = true;
+		Play(tutorials: true);
+		WaitPopup();
+		Wait(0.5f);
+		var item = Lifted;
+		Drag(item, At(item) + new Vector2(0, -100));
+		AssertResumes();
+		Tap(item);
+		Assert.Equal(ItemState.Parking, item.CurrentState);
 	}
 
 	[Fact]

@@ -138,7 +138,7 @@ public class TrashItem : BaseItem
     {
         // Holds up to 100 hits, and any beyond that are dropped.
         slotsAround = new Collider2D[100];
-        radius = UICamera.currentCamera.ScreenToWorldPoint(new Vector2((spriteObject.localSize.x / 2) + spriteObject.localSize.x * radius, 0)).x;
+        radius = UICamera.currentCamera.ScreenToWorldPoint(new Vector2((spriteObject.localSize.x / 2) + spriteObject.localSize.x * radius, 0)).x - UICamera.currentCamera.ScreenToWorldPoint(Vector2.zero).x;
         var count = Physics2D.OverlapCircleNonAlloc(new Vector2(this.transform.position.x, this.transform.position.y), radius, slotsAround);
         spawnList.Clear();
         for (int i = 0; i < count; i++)

@@ -186,7 +186,7 @@ public class TutorialController : MonoBehaviour
 		Time.timeScale = 0;
 		if (popup != null)
 		{
-			popup.ShowTutorial(null, TutorialPopups.ToxicItem);
+			popup.ShowTutorial(null, TutorialPopups.SlideGrab);
 		}
 	}
 	

@@ -169,8 +169,8 @@ public class TutorialPopup : Popup {
 		
 		targetTrashItem.CurrentState=ItemState.Idle;
 		targetTrashItem.dragDropItem.onDragStart.Add(new EventDelegate(DragTrasItemStart));
-		// Toxic and heap items lose their click handlers here. TapToToxicHeap and ClosePopup
-		// re-add OnClickEvent.
+		// Toxic and heap items lose their click handlers here. TapToToxicHeap, DragTrasItemStart
+		// and ClosePopup re-add OnClickEvent.
 		targetTrashItem.itemEventTrigger.onClick.Clear();
 		targetTrashItem.itemEventTrigger.onClick.Add(new EventDelegate(TapToToxicHeap));
 	}
@@ -236,6 +236,9 @@ public class TutorialPopup : Popup {
 		targetTrashItem.dragDropItem.Parent=targetParent;
 		heand.parent=transform;	
 		targetTrashItem.dragDropItem.onDragStart.Clear();
+		if(currentTutorial==TutorialPopups.ToxicItem || currentTutorial==TutorialPopups.HeapItem){
+			targetTrashItem.itemEventTrigger.onClick.Add(new EventDelegate(targetTrashItem.OnClickEvent));
+		}
 		// Time scale is forced back to 1 before the popup closes.
 		Time.timeScale=1;
 		ClosePopupWithResume();

@@ -2,5 +2,6 @@ public enum TutorialPopups {
 	LearnToPlay,
 	HeapItem,
 	ToxicItem,
-	BinFull
+	BinFull,
+	SlideGrab
 }
