@@ -140,6 +140,17 @@ public class ShopTests : GameTest
 		Tap(store);
 		Assert.Equal(new[] { "coins_2" }, BillingStore.Requests);
 		Assert.Equal(10, Balance);
+		store.UpdateInfo(new Product { sku = "coins_0", title = "100 Coins" });
+		Assert.False(store.bonus.activeSelf);
+	}
+
+	[Fact]
+	public void UnknownSkusAddNothingToOwnedBinsOrTheItemPool()
+	{
+		BinItemsManager.Instance.SetItem("bin_none");
+		TrashItemManager.Instance.SetItem("none");
+		Assert.Equal(10, BinItemsManager.Instance.GetMainBinCapacity(TrashType.Food));
+		Assert.NotNull(TrashItemManager.Instance.GetConfigTrashItem());
 	}
 
 	[Fact]

@@ -42,7 +42,10 @@ public class BinItemsManager {
 	}
 	
 	public void SetItem(string sku) {
-		availableBinItems.Add(_binItems.Find (i => i.sku == sku));
+		BinItemConfig binItem = _binItems.Find (i => i.sku == sku);
+		if (binItem != null) {
+			availableBinItems.Add(binItem);
+		}
 	}
 	
 	public int GetMainBinCapacity(TrashType typeOfTrash) {

@@ -37,7 +37,7 @@ public class StoreItem : MonoBehaviour
 	/// </summary>
 	string LocalizationDescription(string text)
 	{
-		if(text.Contains("save")){
+		if(!string.IsNullOrEmpty(text) && text.Contains("save")){
 			return text.Replace("save",Localization.Get("save"));
 		}
 		return text;

@@ -64,8 +64,12 @@ public class TrashItemManager
 
     public void SetItem(string sku)
     {
-        // Adds the first catalogue item with this sku. An unknown sku adds null to the pool.
-        availableTrashItems.Add(_trashItems.Find(i => i.sku == sku));
+        // Adds the first catalogue item with this sku. An unknown sku adds nothing.
+        TrashItemConfig trashItem = _trashItems.Find(i => i.sku == sku);
+        if (trashItem != null)
+        {
+            availableTrashItems.Add(trashItem);
+        }
     }
 
     /// <summary>
