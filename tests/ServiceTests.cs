@@ -185,9 +185,9 @@ public class ServiceTests : GameTest
 	public void AnalyticsNamesDesignEventsAndMapsCurrencySigns()
 	{
 		var ga = new GameObject("Analytics").AddComponent<GameAnalyticsManager>();
-		ga.LogEvent("GameOver", new Dictionary<string, string> { { "score", "12" }, { "mode", "easy" }, { "won", "true" } });
+		ga.LogEvent("GameOver", new Dictionary<string, string> { { "score", "12" }, { "mode", "easy" }, { "level", "hard" }, { "won", "true" } });
 		ga.GA_BusinessEvent("Coins", "€", 99);
-		Assert.Equal(new (string, string, string, float?)[] { ("design", "5ameOver:easy:score", null, 12), ("design", "5ameOver:easy:won", null, 1),
+		Assert.Equal(new (string, string, string, float?)[] { ("design", "GameOver:hard:score", null, 12), ("design", "GameOver:hard:won", null, 1),
 			("business", "Coins", "EUR", 99) }, GA.events);
 	}
 

@@ -13,13 +13,18 @@ public class GameAnalyticsManager : AnalyticsInterface
 
 	public void Start()
 	{
+#if UNITY_IOS
+		GA.SettingsGA.SetKeys( gameIsoKey, secretIosKey );
+#else
 		GA.SettingsGA.SetKeys( gameAndroidKey, secretAndroidKey );
+#endif
 	}
 	
 	/// <summary>
 	/// With parameters, the last value that is neither a number nor a bool becomes a segment of
-	/// each event name. Every other parameter is sent as its own design event. Example:
-	/// {"score":"12","mode":"easy"} sends an event ending ":easy:score" with value 12.
+	/// each event name. Every parameter holding a number or a bool is sent as its own design
+	/// event. Example: {"score":"12","mode":"easy"} sends an event ending ":easy:score" with value
+	/// 12.
 	/// </summary>
 	public override void LogEvent(string eventName,Dictionary<string, string> parameters)
 	{
@@ -29,7 +34,6 @@ public class GameAnalyticsManager : AnalyticsInterface
 			bool isFloatParsed = false;
 			string sortValue = string.Empty;
 			bool boolValue = false;
-			eventName = eventName.Replace(eventName[0], '5');
 			
 			foreach(KeyValuePair<string, string> parameter in parameters)
 			{
@@ -46,7 +50,7 @@ public class GameAnalyticsManager : AnalyticsInterface
 			
 			foreach (KeyValuePair<string, string> parameter in parameters)
 			{
-				if (sortValue != parameter.Value || string.IsNullOrEmpty(sortValue))
+				if (float.TryParse(parameter.Value, out number) || bool.TryParse(parameter.Value, out boolValue))
 				{
 					string value = parameter.Value;
 					if (bool.TryParse(parameter.Value, out boolValue))

@@ -26,22 +26,31 @@ public class LeaderBoardsManager : MonoBehaviour
         get { return _instance; }
     }
 
+	string LeaderboardID
+	{
+#if UNITY_IOS
+		get { return leaderboardiOSID; }
+#else
+		get { return leaderboardAndroidID; }
+#endif
+	}
+
 	public void OnAddScoreToLeaderBoard(int score)
     {
         // The callback only logs the result, and a failed report is not retried.
-        Social.ReportScore(score, leaderboardAndroidID, success => {
+        Social.ReportScore(score, LeaderboardID, success => {
             Debug.LogWarning(success ? "Reported score successfully" : "Failed to report score");
             });
     }
 	
 	public void OnShowLeaderBoard()
     {
-		OnShowLeaderBoard(leaderboardAndroidID, TimeScope.AllTime);
+		OnShowLeaderBoard(LeaderboardID, TimeScope.AllTime);
     }
 	
 	public void OnShowLeaderBoard(TimeScope timeScope)
     {
-		OnShowLeaderBoard(leaderboardAndroidID, timeScope);
+		OnShowLeaderBoard(LeaderboardID, timeScope);
     }
 	
 	private void OnShowLeaderBoard(string leaderboardID, TimeScope timeScope)
