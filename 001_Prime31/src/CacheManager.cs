@@ -25,10 +25,11 @@ public class CacheManager : MonoBehaviour {
 	/// its pool starts empty.
 	/// </summary>
 	void Awake() {
-        if (instance)
+        if (instance) {
 			DestroyImmediate(this.gameObject);
-        else
-			instance = this;
+			return;
+        }
+		instance = this;
 	
 		GenerateTrashItems();
 	}

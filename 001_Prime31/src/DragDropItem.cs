@@ -888,6 +888,7 @@ public class DragDropItem : UIDragDropItem
                     }
                     itemsInHeap.Add(itemsForHeap[f]);
                     itemsForHeap.RemoveAt(f);
+                    f--;
                 }
             }
             // Reaching the first non-matching item with a heap already gathered ends the pickup

@@ -38,6 +38,7 @@ public class SetLocalization : MonoBehaviour
 	void SetLocaliz(string lang)
 	{
 		Localization.language = lang;
+		i = localizationList.FindIndex(l => l.localizationFile.name == lang);
 		PlayerPrefsExt.SetString("CurrentLanguage", lang);
 		PlayerPrefsExt.Save();
 	}
@@ -51,8 +52,8 @@ public class SetLocalization : MonoBehaviour
 
 	string ReturnLocalization()
 	{
-		// i starts at 0 and is not synced with the saved language, so the first call picks index
-		// 1. With three files the order is 1, 2, 0, 1 and so on.
+		// i is the active language's index, so the call picks the file after it. With three files
+		// and the first active the order is 1, 2, 0, 1 and so on.
 		if (++i >= localizationList.Count) 
 		{
 			return localizationList[i = 0].localizationFile.name;

@@ -85,9 +85,10 @@ public class ToggleCheckbox : MonoBehaviour {
 				Color color=checkSprite.color;
 				color.a = mChecked ? 1f : 0f;
 				TweenColor.Begin(checkSprite.gameObject, 0.2f, color);
-
-				// uncheckSprite is tweened inside the checkSprite check, so both must be assigned.
-				color = uncheckSprite.color;
+			}
+			if (uncheckSprite != null)
+			{
+				Color color = uncheckSprite.color;
 				color.a = !mChecked ? 1f : 0f;
                 TweenColor.Begin(uncheckSprite.gameObject, 0.2f, color);
 			}

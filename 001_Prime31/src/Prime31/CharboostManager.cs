@@ -136,7 +136,7 @@ namespace Prime31
 			// Adding one means a stored count of 2 already passes a setting of 3.
 			if (PlayerPrefsExt.GetInt("SessionLaunches") + 1 >= GameSettings.Instance.chartBoostSessionStart)
 			{
-				Chartboost.showInterstitial("default");
+				Chartboost.showInterstitial(name);
 			}
 		}
 
