@@ -1,6 +1,6 @@
 // Stand-in for the MiniJSON plugin's string extensions: the parsing is handed to System.Text.Json;
 // objects become Hashtable, arrays ArrayList, whole numbers boxed int, other numbers double, then
-// strings, bools and null. (The game's own toList<T> is in 001_Prime31/src, same partial class.)
+// strings, bools and null. (The game's own toList<T> is in src, same partial class.)
 using System.Collections;
 using System.Text.Json;
 
