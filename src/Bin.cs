@@ -475,7 +475,7 @@ public class Bin : BaseItem{
 						// but not counted.
 						if(CurrentState == ItemState.Cleaning)
 							break;
-						target.position = new Vector3(transform.position.x, target.transform.position.y + Time.deltaTime * speed);
+						target.position = new Vector3(transform.position.x, target.position.y + Time.deltaTime * speed);
 						yield return null;
 					}
 				}
@@ -485,7 +485,7 @@ public class Bin : BaseItem{
 			}
 
 			while(target.position.y >= -0.9f){
-				target.position = new Vector3(transform.position.x, target.transform.position.y - Time.deltaTime * speed);
+				target.position = new Vector3(transform.position.x, target.position.y - Time.deltaTime * speed);
 				// Shrinks by 5 per second; at 60 fps that is about 0.083 per frame. The clamp
 				// keeps the scale from going negative.
 				float scale = Mathf.Clamp01(target.localScale.x - Time.deltaTime * 5);
@@ -502,7 +502,7 @@ public class Bin : BaseItem{
 		TrashItem tempTrash = target.gameObject.GetComponent<TrashItem>();
 		if(CurrentState != ItemState.Cleaning) {
 			if(trashType != TrashType.Toxic && CurrentState != ItemState.Cleaning){
-				TrashItem[] trashItems = target.transform.GetComponentsInChildren<TrashItem>();
+				TrashItem[] trashItems = target.GetComponentsInChildren<TrashItem>();
 				if(!isFull && tempTrash != null) {
 					// A matching item adds 1 to the fill but scores all its TrashItems. A stack of
 					// 3 adds 1 to the count, three scores and 2 combo steps.

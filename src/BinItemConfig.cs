@@ -21,7 +21,7 @@ public class BinItemConfig : JsonInterface {
 			isInShop = ((int)json["in"])==1;
 		if(json.Contains("t")) {
 			// "t" holds the enum member's name as text.
-			typeOfTrash = (TrashType)(int)System.Enum.Parse(typeof(TrashType), (string)json["t"]);
+			typeOfTrash = (TrashType)System.Enum.Parse(typeof(TrashType), (string)json["t"]);
 		}
 		if(json.Contains("c")) {
 			capacity = (int)json["c"];

@@ -89,7 +89,7 @@ public class CacheManager : MonoBehaviour {
 		target.localPosition = Vector3.zero;
 		target.localScale = Vector3.one;
 		
-		TrashItem item = target.transform.GetComponent<TrashItem>();
+		TrashItem item = target.GetComponent<TrashItem>();
 		if(item != null) {
 			item.itemCollider.enabled = true;
 			item.dragDropItem.enabled = true;

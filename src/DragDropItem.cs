@@ -404,9 +404,9 @@ public class DragDropItem : UIDragDropItem
         }
         else if (MoveOnlyX)
         {
-            if (mParent.transform.childCount > 0)
+            if (mParent.childCount > 0)
             {
-                BaseItem followFromStart = mParent.transform.GetChild(0).GetComponent<BaseItem>();
+                BaseItem followFromStart = mParent.GetChild(0).GetComponent<BaseItem>();
                 if (followFromStart as Bin && mItem as Bin)
                 {
                     ChangePosEachOther(followFromStart.gameObject, mItem.gameObject);
@@ -531,7 +531,7 @@ public class DragDropItem : UIDragDropItem
     {
         CurrentItemState = ItemState.Idle;
         TweenPosition.Begin(second, timeGoToNewPosition, new Vector3(0, 0, 0) / 2, false);
-        if (!MoveOnlyX && Parent.transform.childCount > 0)
+        if (!MoveOnlyX && Parent.childCount > 0)
         {
             first.transform.parent = FindNearestContainer();
         }
@@ -685,8 +685,8 @@ public class DragDropItem : UIDragDropItem
         {
             if (MoveOnlyX)
             {
-                Transform leftChild = transform.GetChild(0).transform;
-                Transform rightChild = transform.GetChild(1).transform;
+                Transform leftChild = transform.GetChild(0);
+                Transform rightChild = transform.GetChild(1);
                 startPositions.Release();
                 startPositions.Add(leftChild.localScale);
                 startPositions.Add(rightChild.localScale);
@@ -697,7 +697,7 @@ public class DragDropItem : UIDragDropItem
             }
             else
             {
-                Transform cChild = transform.GetChild(0).transform;
+                Transform cChild = transform.GetChild(0);
                 startLocalScale = cChild.localScale;
                 cChild.localScale = new Vector3(cChild.localScale.x + upLocalScale, cChild.localScale.y + upLocalScale);
             }
@@ -708,14 +708,14 @@ public class DragDropItem : UIDragDropItem
             {
                 if (MoveOnlyX && startPositions.size > 0)
                 {
-                    transform.GetChild(0).transform.localScale = startPositions[0];
-                    transform.GetChild(1).transform.localScale = startPositions[1];
-                    transform.GetChild(1).transform.localPosition = new Vector3(transform.GetChild(1).transform.localPosition.x, transform.GetChild(1).transform.localPosition.y);
+                    transform.GetChild(0).localScale = startPositions[0];
+                    transform.GetChild(1).localScale = startPositions[1];
+                    transform.GetChild(1).localPosition = new Vector3(transform.GetChild(1).localPosition.x, transform.GetChild(1).localPosition.y);
                     startPositions.Release();
                 }
                 else
                 {
-                    transform.GetChild(0).transform.localScale = startLocalScale;
+                    transform.GetChild(0).localScale = startLocalScale;
                 }
 
             }
@@ -893,7 +893,7 @@ public class DragDropItem : UIDragDropItem
             }
             // Reaching the first non-matching item with a heap already gathered ends the pickup
             // and sends the whole heap down to the bin.
-            if (cancelTrasItem != null && itemsInHeap.size > 0 && transform.position.y <= cancelTrasItem.transform.position.y)
+            if (cancelTrasItem != null && itemsInHeap.size > 0 && transform.position.y <= cancelTrasItem.position.y)
             {
                 CurrentItemState = ItemState.Slide;
                 transform.GetComponent<BoxCollider2D>().enabled = true;

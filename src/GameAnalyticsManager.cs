@@ -58,7 +58,7 @@ public class GameAnalyticsManager : AnalyticsInterface
 						// Design events take a number, so true and false are sent as 1 and 0.
 						value = boolValue ? "1" : "0";
 					}
-					GA.API.Design.NewEvent( eventName.ToString() + ":" + ( !string.IsNullOrEmpty(sortValue) ? sortValue + ":" : string.Empty ) + parameter.Key, Convert.ToSingle(value));
+					GA.API.Design.NewEvent( eventName + ":" + ( !string.IsNullOrEmpty(sortValue) ? sortValue + ":" : string.Empty ) + parameter.Key, Convert.ToSingle(value));
 				}
 			}
 		}

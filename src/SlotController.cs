@@ -117,13 +117,13 @@ public class SlotController : MonoBehaviour
     {
         for (int i = 0; i < selectAllslot.size; i++)
         {
-            if (selectAllslot[i].transform.position.y < firstItem.transform.position.y)
+            if (selectAllslot[i].position.y < firstItem.transform.position.y)
             {
-                if (selectAllslot[i].transform.position.y > downBoard)
+                if (selectAllslot[i].position.y > downBoard)
                 {
-                    if (selectAllslot[i].transform.childCount > 0)
+                    if (selectAllslot[i].childCount > 0)
                     {
-                        var trash = selectAllslot[i].transform.GetChild(0).GetComponent<TrashItem>();
+                        var trash = selectAllslot[i].GetChild(0).GetComponent<TrashItem>();
                         if (trash != null)
                         {
                             if(trash.configurate.typeOfTrash == firstItem.configurate.typeOfTrash)
@@ -217,7 +217,7 @@ public class SlotController : MonoBehaviour
     void Update()
     {
         // The slot can be touched only while it is between y -1 and 0.9.
-        if (gameObject.transform.position.y < -1f || gameObject.transform.position.y > 0.9f)
+        if (transform.position.y < -1f || transform.position.y > 0.9f)
         {
             thisCollder.enabled = false;
         }

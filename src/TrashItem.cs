@@ -147,7 +147,7 @@ public class TrashItem : BaseItem
             {
                 if (slotsAround[i].transform.childCount == 0)
                 {
-                    spawnList.Add(slotsAround[i].gameObject.transform);
+                    spawnList.Add(slotsAround[i].transform);
                 }
             }
         }

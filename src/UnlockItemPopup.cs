@@ -78,8 +78,8 @@ public class UnlockItemPopup : Popup
 		titleDescription.text=Localization.Get("lblHeartItemUnlock");
 		
 		// The score slot shows a heart here, sized like the type icon.
-		scoreIcon.height=(int)typeItemIcon.height;
-		scoreIcon.width=(int)typeItemIcon.width;
+		scoreIcon.height=typeItemIcon.height;
+		scoreIcon.width=typeItemIcon.width;
 		scoreIcon.spriteName="heart_item01";
 		
 		typeDescr.text=Localization.Get("lbType")+":";

@@ -23,7 +23,7 @@ public class UpgradeItem : MonoBehaviour
 			// Icon and title are rewritten each pass, so the last product's are shown.
 			icon.spriteName=products[i].image;
 			nameTitle.text=Localization.Get(products[i].title);
-			canBuyList[i].gameObject.SetActive(!ShopManager.Instance.IsProductBought(products[i].sku, true));
+			canBuyList[i].SetActive(!ShopManager.Instance.IsProductBought(products[i].sku, true));
 			boughtList[i].gameObject.SetActive(ShopManager.Instance.IsProductBought(products[i].sku, true));
 			if(!ShopManager.Instance.IsProductBought(products[i].sku, true) && !isItemReadyToBuy){
 				description.text=LocalizationDescription(products[i].description);

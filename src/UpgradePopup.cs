@@ -15,7 +15,7 @@ public class UpgradePopup : Popup {
 
 	public void ShowUpgrade(Transform tarPosition,int posible,Transform positionHeand,AvailableUpgrade aveilableUpgrade)
 	{
-		positionPosibleItem=positionHeand.transform.position;
+		positionPosibleItem=positionHeand.position;
 		curentUpgrade=aveilableUpgrade;
 		TweenScale ts=gameObject.GetComponent<TweenScale>();
 		if (ts != null)
@@ -34,7 +34,7 @@ public class UpgradePopup : Popup {
 	private void ShowClone(){
 		if(target!=null){
 			TweenPositionForHeand(positionPosibleItem,true, new Vector3(positionPosibleItem.x-0.1f,positionPosibleItem.y+0.1f,0));
-			cloneObject = NGUITools.AddChild(gameObject, target.gameObject) as GameObject;
+			cloneObject = NGUITools.AddChild(gameObject, target.gameObject);
 			// The clone's own AvailableUpgrade is disabled so only ClickOnButton acts. That calls
 			// the original's OnClickEvent and closes the popup.
 			cloneObject.GetComponent<AvailableUpgrade>().enabled=false;
@@ -44,7 +44,7 @@ public class UpgradePopup : Popup {
 			ChangeDepth(cloneObject.GetComponentsInChildren<UIWidget>(),4);
 			cloneObject.GetComponent<UIButton>().onClick.Clear();
 			cloneObject.GetComponent<UIButton>().onClick.Add(new EventDelegate(ClickOnButton));
-			target.transform.GetComponent<UIButtonScale>().enabled=false;
+			target.GetComponent<UIButtonScale>().enabled=false;
 			// The original is shrunk and its press scaling disabled. ClosePopup and OnDisable both
 			// restore it, so target must be set by then.
 			target.localScale=new Vector3(0.9f,0.9f,0.9f);
@@ -69,13 +69,13 @@ public class UpgradePopup : Popup {
 
 	public void ClosePopup()
 	{
-		target.transform.GetComponent<UIButtonScale>().enabled=true;
+		target.GetComponent<UIButtonScale>().enabled=true;
 		target.localScale=Vector3.one;
 		PopupStack.Instance.ClosePopup();
 	}
 	
 	private void OnDisable(){
-		target.transform.GetComponent<UIButtonScale>().enabled=true;
+		target.GetComponent<UIButtonScale>().enabled=true;
 		target.localScale=Vector3.one;
 	} 
 }
