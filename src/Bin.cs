@@ -382,7 +382,7 @@ public class Bin : BaseItem{
 		TweenPosition tweenScale = TweenPosition.Begin(addScoreLabel.gameObject, timeShowTrashScore, new Vector3(0, 350), false);
 		// The delegate is one-shot, so each Begin attaches HideTrashScore once.
 		EventDelegate.Add(tweenScale.onFinished, HideTrashScore, true);
-		TweenAlpha tween = TweenAlpha.Begin(addScoreLabel.gameObject, timeShowTrashScore, -0.1f);
+		TweenAlpha.Begin(addScoreLabel.gameObject, timeShowTrashScore, -0.1f);
 	}
 	
 	/// <summary>

@@ -12,7 +12,7 @@ public class ColumnController : MonoBehaviour {
 	public int numberOfCollumn = 1;
 	public int randomRange = 8;
 
-	TweenPosition firstTween,  secondTween, tweenPositin;
+	TweenPosition firstTween,  secondTween;
 	float duration, count = 2.0f, startX, startY, heithOfBlocks;
 	int countOfSprite = 11, sizeSpriteX = 256;
 	Vector3 startPos, endPos, startScale = Vector3.one;
@@ -91,13 +91,12 @@ public class ColumnController : MonoBehaviour {
 		ChangeSpeed(duration);
 	}
 	void StartTween(TweenPosition target) {
-		tweenPositin = target;
-		tweenPositin.enabled = false;
-		tweenPositin.from = startPos; tweenPositin.to = endPos; tweenPositin.duration = duration;
-		tweenPositin.ResetToBeginning();
-		tweenPositin.enabled = true;
-		tweenPositin.ignoreTimeScale = false;
-		tweenPositin.AddOnFinished(ResetTween);
+		target.enabled = false;
+		target.from = startPos; target.to = endPos; target.duration = duration;
+		target.ResetToBeginning();
+		target.enabled = true;
+		target.ignoreTimeScale = false;
+		target.AddOnFinished(ResetTween);
 	}
 	
 	void ResetTween () {
@@ -151,7 +150,7 @@ public class ColumnController : MonoBehaviour {
 		List<TrashItem> items = new List<TrashItem>(Array.FindAll<TrashItem>(transform.GetComponentsInChildren<TrashItem>(), 
 		                                                                p => p.CurrentState == ItemState.Idle && p.transform.position.y > 1.0f));
 		if(items.Count > 0) {
-			items.Sort(delegate(TrashItem a, TrashItem b) { return (a.transform.position.y).CompareTo(b.transform.position.y); });
+			items.Sort(delegate(TrashItem a, TrashItem b) { return a.transform.position.y.CompareTo(b.transform.position.y); });
 			
 			if(GameSettings.Instance.IsPlayLearnToPlay) {
 				List<TrashItem> normalItem1 = items.FindAll(p => p.TypeOfTrash != TrashType.Toxic && p.TypeOfTrash != TrashType.Heap);

@@ -370,7 +370,7 @@ public class GameController : MonoBehaviour
                 // The ShowHUDScore below sees 0 lives and runs GameOver.
                 lives = 0;
             }
-            else if ((bin.trashType == (trash.configurate.typeOfTrash) && isFull == false))
+            else if (bin.trashType == trash.configurate.typeOfTrash && isFull == false)
             {
                 Score = Score + SumaScore(trashItems);
                 Coins = Coins + SumaCoins(trashItems);
@@ -395,7 +395,7 @@ public class GameController : MonoBehaviour
                 failCatch++;
                 // A right type dropped into a full bin also counts as a miss, and is counted
                 // separately as itemToFullBin.
-                if (bin.trashType == (trash.configurate.typeOfTrash))
+                if (bin.trashType == trash.configurate.typeOfTrash)
                 {
                     itemToFullBin = itemToFullBin + 1;
                 }
@@ -772,7 +772,7 @@ public class GameController : MonoBehaviour
         Messenger.Broadcast("GameOver");
         // Fires only once per install, the first time a finished round reaches gamePlayedMinScore.
         // PlayerInfo.Score has been set by SaveData by this point.
-        if (PlayerPrefsExt.GetInt("GAME_OVER_TRACKED", -1) == -1 && (PlayerInfo.Instance.Score) >= GameSettings.Instance.gamePlayedMinScore)
+        if (PlayerPrefsExt.GetInt("GAME_OVER_TRACKED", -1) == -1 && PlayerInfo.Instance.Score >= GameSettings.Instance.gamePlayedMinScore)
         {
             Messenger.Broadcast("GameOverEvent");
             PlayerPrefsExt.SetInt("GAME_OVER_TRACKED", 1);

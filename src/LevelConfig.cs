@@ -62,7 +62,7 @@ public class ScoreCointsConfig : JsonInterface
         if(json.Contains("score"))
             score = (int)json["score"];
         if(json.Contains("coins"))
-            coins = (int)json["coins"];;
+            coins = (int)json["coins"];
     }
 
     public override void ToJsonObject(Hashtable json)

@@ -183,7 +183,7 @@ public class SlotController : MonoBehaviour
         {
             if (slotControllers[i].GetComponentInChildren<TrashItem>() != null)
             {
-                if (slotControllers[i].transform.position.y < (0.8f))
+                if (slotControllers[i].transform.position.y < 0.8f)
                 {
                     if (element == null || element.transform.position.y > slotControllers[i].transform.position.y)
                     {

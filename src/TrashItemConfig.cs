@@ -36,7 +36,7 @@ public class TrashItemConfig : JsonInterface
         if (json.Contains("k"))
         sku = (string)json["k"];
         if (json.Contains("in"))
-        isInShop = ((int)json["in"]) == 1 ? true : false;
+        isInShop = (int)json["in"] == 1;
         if (json.Contains("t"))
         typeOfTrash = (TrashType)Enum.Parse(typeof(TrashType), (string)json["t"]);
     }
@@ -46,7 +46,7 @@ public class TrashItemConfig : JsonInterface
         json["s"] = score;
         json["c"] = coins;
         json["sp"] = spriteName;
-        json["in"] = isInShop == true ? 1 : 0;
+        json["in"] = isInShop ? 1 : 0;
     }
     #endregion
 }

@@ -78,7 +78,7 @@ public class TrashItemManager
     /// </summary>
     public TrashItemConfig GetConfigTrashItem()
     {
-        List<TrashItemConfig> tempTrashItem = new List<TrashItemConfig>();
+        List<TrashItemConfig> tempTrashItem;
         if (isMakeHeap)
         {
             isMakeHeap = false;
@@ -100,8 +100,7 @@ public class TrashItemManager
 
     public TrashItemConfig GetConfigTrashItem(TrashType typeOfTrash)
     {
-        List<TrashItemConfig> tempTrashItem = new List<TrashItemConfig>();
-        tempTrashItem = availableTrashItems.FindAll(t => t.typeOfTrash == typeOfTrash);
+        List<TrashItemConfig> tempTrashItem = availableTrashItems.FindAll(t => t.typeOfTrash == typeOfTrash);
         // Returns the last matching pool item rather than a random one.
         return tempTrashItem[tempTrashItem.Count - 1];
     }

@@ -46,7 +46,7 @@ namespace Prime31
 				Destroy(gameObject);
 			}
 
-			isBouthNoads = PlayerPrefsExt.GetInt("NoAdsBouth", 0) == 1 ? true : false;
+			isBouthNoads = PlayerPrefsExt.GetInt("NoAdsBouth", 0) == 1;
 			// The first ad waits chartBoostDelayAtStart, in the same units as
 			// TimeUtils.GetTimeStamp.
 			NextTimeForChartBoost = GetCurrentTime() + GameSettings.Instance.chartBoostDelayAtStart;
@@ -167,7 +167,7 @@ namespace Prime31
 
 		void OnPurchaseNoAds()
 		{
-			isBouthNoads = PlayerPrefsExt.GetInt("NoAdsBouth", 0) == 1 ? true : false;
+			isBouthNoads = PlayerPrefsExt.GetInt("NoAdsBouth", 0) == 1;
 		}
 
 		void OnLevelCompleted()
