@@ -601,7 +601,7 @@ public class Bin : BaseItem{
 		TweenColor tweenC = transform.GetComponent<TweenColor>();
 		if(tweenC != null) {
 			tweenC.enabled = false;
-			transform.GetComponent<UIWidget>().color = new Color(1, 1, 1, 1);
+			transform.GetComponent<UIWidget>().color = Color.white;
 		}
 		DisableTweenColor(coverSprite.gameObject);
 		DisableTweenColor(front);

@@ -445,7 +445,7 @@ public class DragDropItem : UIDragDropItem
                     CurrentItemState = ItemState.Idle;
                     mTrans.parent = newParent;
                     // Zero local offset inside the new parent; false means local space.
-                    TweenPosition.Begin(mTrans.gameObject, timeGoToNewPosition, new Vector3(0, 0, 0) / 2, false);
+                    TweenPosition.Begin(mTrans.gameObject, timeGoToNewPosition, Vector3.zero, false);
                     GameSoundManager.Instance.PlaySound("Item_parking_into_slot");
                     Parent = null;
                 }
@@ -462,7 +462,7 @@ public class DragDropItem : UIDragDropItem
                         {
                             CurrentItemState = ItemState.Idle;
                             mTrans.parent = nearNewParent;
-                            TweenPosition.Begin(mTrans.gameObject, timeGoToNewPosition, new Vector3(0, 0, 0) / 2, false);
+                            TweenPosition.Begin(mTrans.gameObject, timeGoToNewPosition, Vector3.zero, false);
                             GameSoundManager.Instance.PlaySound("Item_parking_into_slot");
                             Parent = null;
                         }
@@ -480,7 +480,7 @@ public class DragDropItem : UIDragDropItem
                 {
                     CurrentItemState = ItemState.Idle;
                     mTrans.parent = nearNewParent;
-                    TweenPosition.Begin(mTrans.gameObject, timeGoToNewPosition, new Vector3(0, 0, 0) / 2, false);
+                    TweenPosition.Begin(mTrans.gameObject, timeGoToNewPosition, Vector3.zero, false);
                     GameSoundManager.Instance.PlaySound("Item_parking_into_slot");
                     Parent = null;
                 }
@@ -497,7 +497,7 @@ public class DragDropItem : UIDragDropItem
             {
                 CurrentItemState = ItemState.Idle;
                 mTrans.parent = nearNewParent;
-                TweenPosition.Begin(mTrans.gameObject, timeGoToNewPosition, new Vector3(0, 0, 0) / 2, false);
+                TweenPosition.Begin(mTrans.gameObject, timeGoToNewPosition, Vector3.zero, false);
                 GameSoundManager.Instance.PlaySound("Item_parking_into_slot");
                 Parent = null;
             }
@@ -515,9 +515,9 @@ public class DragDropItem : UIDragDropItem
     {
         CurrentItemState = ItemState.Idle;
         second.transform.parent = FindNearestContainer();
-        TweenPosition.Begin(second, timeGoToNewPosition, new Vector3(0, 0, 0) / 2, false);
+        TweenPosition.Begin(second, timeGoToNewPosition, Vector3.zero, false);
         first.transform.parent = FindNearestContainer();
-        TweenPosition.Begin(first, timeGoToNewPosition, new Vector3(0, 0, 0) / 2, false);
+        TweenPosition.Begin(first, timeGoToNewPosition, Vector3.zero, false);
         GameSoundManager.Instance.PlaySound("Item_parking_into_slot");
         Parent = null;
     }
@@ -530,7 +530,7 @@ public class DragDropItem : UIDragDropItem
     void ChangePosEachOther(GameObject first, GameObject second, bool isOnly)
     {
         CurrentItemState = ItemState.Idle;
-        TweenPosition.Begin(second, timeGoToNewPosition, new Vector3(0, 0, 0) / 2, false);
+        TweenPosition.Begin(second, timeGoToNewPosition, Vector3.zero, false);
         if (!MoveOnlyX && Parent.childCount > 0)
         {
             first.transform.parent = FindNearestContainer();
@@ -540,7 +540,7 @@ public class DragDropItem : UIDragDropItem
             first.transform.parent = Parent;
         }
         first.GetComponent<BaseItem>().CurrentState = ItemState.Idle;
-        TweenPosition t = TweenPosition.Begin(first, timeGoToNewPosition, new Vector3(0, 0, 0) / 2, false);
+        TweenPosition t = TweenPosition.Begin(first, timeGoToNewPosition, Vector3.zero, false);
         // The callback is found by method name, so renaming ReturnCurrentState breaks it.
         // Parameter 0 matches its single GameObject argument, and the delegate is removed after it
         // fires once.
@@ -581,11 +581,11 @@ public class DragDropItem : UIDragDropItem
         mTrans.parent = Parent;
         if (tweenOn)
         {
-            TweenPosition.Begin(mTrans.gameObject, timeGoToNewPosition, new Vector3(0, 0, 0) / 2, false);
+            TweenPosition.Begin(mTrans.gameObject, timeGoToNewPosition, Vector3.zero, false);
         }
         else
         {
-            mTrans.localPosition = new Vector3(0, 0, 0);
+            mTrans.localPosition = Vector3.zero;
         }
         Parent = null;
     }
@@ -877,7 +877,7 @@ public class DragDropItem : UIDragDropItem
                 if (transform.position.y <= itemsForHeap[f].transform.position.y && itemsForHeap[f].CurrentState == ItemState.Idle)
                 {
                     itemsForHeap[f].transform.parent = transform;
-                    itemsForHeap[f].transform.localPosition = new Vector3(0, 0, 0);
+                    itemsForHeap[f].transform.localPosition = Vector3.zero;
                     itemsForHeap[f].GetComponent<BoxCollider2D>().enabled = false;
                     itemsForHeap[f].GetComponent<DragDropItem>().enabled = false;
                     itemsForHeap[f].CurrentState = ItemState.InHeap;
