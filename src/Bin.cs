@@ -379,9 +379,9 @@ public class Bin : BaseItem{
 		addScoreLabel.alpha = 1;
 		addScoreLabel.text = score.ToString();
 		addScoreLabel.transform.localPosition = new Vector3(0, 80);
-		TweenPosition tweenScale = TweenPosition.Begin(addScoreLabel.gameObject, timeShowTrashScore, new Vector3(0, 350), false);
+		TweenPosition tweenPosition = TweenPosition.Begin(addScoreLabel.gameObject, timeShowTrashScore, new Vector3(0, 350), false);
 		// The delegate is one-shot, so each Begin attaches HideTrashScore once.
-		EventDelegate.Add(tweenScale.onFinished, HideTrashScore, true);
+		EventDelegate.Add(tweenPosition.onFinished, HideTrashScore, true);
 		TweenAlpha.Begin(addScoreLabel.gameObject, timeShowTrashScore, -0.1f);
 	}
 	
@@ -393,9 +393,9 @@ public class Bin : BaseItem{
 	}
 	
 	void ResetTrashScore() {
-		TweenPosition tweenScale = addScoreLabel.transform.GetComponent<TweenPosition>();
-		if(tweenScale != null) {
-			tweenScale.enabled = false;
+		TweenPosition tweenPosition = addScoreLabel.transform.GetComponent<TweenPosition>();
+		if(tweenPosition != null) {
+			tweenPosition.enabled = false;
 		}
 		addScoreLabel.gameObject.SetActive(false);
 	}
@@ -681,16 +681,16 @@ public class Bin : BaseItem{
 	
 	public void ParentChange()
 	{			
-		UIWidget[] go = transform.GetComponentsInChildren<UIWidget> (true);
-		foreach (var item in go) {
+		UIWidget[] widgets = transform.GetComponentsInChildren<UIWidget> (true);
+		foreach (var widget in widgets) {
 			// The trace, its light, the combo display and the floating score are skipped.
-			if (item.gameObject != trace.gameObject && 
-			    item.gameObject != traceLigth &&  
-			    item.gameObject != comboStaff.circleCombo.gameObject && 
-			    item.gameObject != comboStaff.comboName.gameObject &&
-			    item.gameObject != comboStaff.comboScore.gameObject &&
-			    item.gameObject != addScoreLabel.gameObject) {
-				item.ParentHasChanged();
+			if (widget.gameObject != trace.gameObject && 
+			    widget.gameObject != traceLigth &&  
+			    widget.gameObject != comboStaff.circleCombo.gameObject && 
+			    widget.gameObject != comboStaff.comboName.gameObject &&
+			    widget.gameObject != comboStaff.comboScore.gameObject &&
+			    widget.gameObject != addScoreLabel.gameObject) {
+				widget.ParentHasChanged();
 			}
 		}
 	}

@@ -49,20 +49,20 @@ public class BinItemsManager {
 	}
 	
 	public int GetMainBinCapacity(TrashType typeOfTrash) {
-		List<BinItemConfig> scoreBins= availableBinItems.FindAll (i => i.typeOfTrash == typeOfTrash);
+		List<BinItemConfig> ownedBins= availableBinItems.FindAll (i => i.typeOfTrash == typeOfTrash);
 		// Uses the last owned config of the type; at least one is required.
-		return scoreBins[ scoreBins.Count-1].capacity;
+		return ownedBins[ ownedBins.Count-1].capacity;
 	}
 	
 	public int GetPlusBinCapacity(TrashType typeOfTrash) {
-		List<BinItemConfig> scoreBins = availableBinItems.FindAll(i => i.typeOfTrash == typeOfTrash);
-		int plusCapacityScore = 0; 
+		List<BinItemConfig> ownedBins = availableBinItems.FindAll(i => i.typeOfTrash == typeOfTrash);
+		int plusCapacity = 0; 
 		// Starts at 1 because the first owned config is the base bin. With pc 0, 2, 3 the result
 		// is 5.
-		for (int i = 1; i < scoreBins.Count; i++) {
-			plusCapacityScore += scoreBins[i].plusCapacity;
+		for (int i = 1; i < ownedBins.Count; i++) {
+			plusCapacity += ownedBins[i].plusCapacity;
 		} 
-		return plusCapacityScore;
+		return plusCapacity;
 	}
 	
 }

@@ -153,9 +153,9 @@ public class ColumnController : MonoBehaviour {
 			items.Sort(delegate(TrashItem a, TrashItem b) { return a.transform.position.y.CompareTo(b.transform.position.y); });
 			
 			if(GameSettings.Instance.IsPlayLearnToPlay) {
-				List<TrashItem> normalItem1 = items.FindAll(p => p.TypeOfTrash != TrashType.Toxic && p.TypeOfTrash != TrashType.Heap);
-				if(normalItem1.Count > 0) {
-					TutorialController.Instance.LearnToPlayTutorial(normalItem1[0]);
+				List<TrashItem> normalItems = items.FindAll(p => p.TypeOfTrash != TrashType.Toxic && p.TypeOfTrash != TrashType.Heap);
+				if(normalItems.Count > 0) {
+					TutorialController.Instance.LearnToPlayTutorial(normalItems[0]);
 				}
 			} else if(GameSettings.Instance.IsPlayHeapTutorial && target.TypeOfTrash == TrashType.Heap) {
 				TrashItem heapItem = items.Find(p => p.TypeOfTrash == TrashType.Heap);

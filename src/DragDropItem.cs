@@ -381,19 +381,19 @@ public class DragDropItem : UIDragDropItem
         else if (lastRaycast != null && lastRaycast.transform.childCount >= 2 && !MoveOnlyX)
         {
             // Child 0 is taken as the item already sitting there.
-            BaseItem follFromStart = lastRaycast.transform.GetChild(0).GetComponent<BaseItem>();
-            if (follFromStart as TrashItem && mItem as TrashItem)
+            BaseItem containerItem = lastRaycast.transform.GetChild(0).GetComponent<BaseItem>();
+            if (containerItem as TrashItem && mItem as TrashItem)
             {
-                ChangePosEachOther(follFromStart.gameObject, mItem.gameObject);
+                ChangePosEachOther(containerItem.gameObject, mItem.gameObject);
             }
-            else if (follFromStart as Bin && mItem as Bin)
+            else if (containerItem as Bin && mItem as Bin)
             {
-                ChangePosEachOther(follFromStart.gameObject, mItem.gameObject);
+                ChangePosEachOther(containerItem.gameObject, mItem.gameObject);
             }
-            else if (follFromStart as Bin && mItem as TrashItem)
+            else if (containerItem as Bin && mItem as TrashItem)
             {
                 base.OnDragDropEnd();
-                (follFromStart as Bin).GoItemInBin(mItem.gameObject);
+                (containerItem as Bin).GoItemInBin(mItem.gameObject);
                 transform.GetComponent<BoxCollider2D>().enabled = false;
                 Parent = null;
             }
@@ -406,10 +406,10 @@ public class DragDropItem : UIDragDropItem
         {
             if (mParent.childCount > 0)
             {
-                BaseItem followFromStart = mParent.GetChild(0).GetComponent<BaseItem>();
-                if (followFromStart as Bin && mItem as Bin)
+                BaseItem startSlotItem = mParent.GetChild(0).GetComponent<BaseItem>();
+                if (startSlotItem as Bin && mItem as Bin)
                 {
-                    ChangePosEachOther(followFromStart.gameObject, mItem.gameObject);
+                    ChangePosEachOther(startSlotItem.gameObject, mItem.gameObject);
                 }
                 else
                 {

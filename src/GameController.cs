@@ -282,11 +282,11 @@ public class GameController : MonoBehaviour
     /// Reached through the "AddCoins" message, for example when a toxic item is tapped. The coins
     /// go to the balance, to this round's total and to achievements.
     /// </summary>
-    private void AddCoins(int coinst)
+    private void AddCoins(int coins)
     {
-        Coins = Coins + coinst;
-        GameCoins = GameCoins + coinst;
-        AchievementsManager.Instance.IncrementParameterValue(AchievementParameters.COLLECTED_COINS, coinst);
+        Coins = Coins + coins;
+        GameCoins = GameCoins + coins;
+        AchievementsManager.Instance.IncrementParameterValue(AchievementParameters.COLLECTED_COINS, coins);
         ShowHUDScore();
     }
 
@@ -299,10 +299,10 @@ public class GameController : MonoBehaviour
         Coins = balance;
     }
 
-    private void AddScore(int scoret)
+    private void AddScore(int score)
     {
-        Score = Score + scoret;
-        ShowAddedScore(scoret);
+        Score = Score + score;
+        ShowAddedScore(score);
         ShowHUDScore();
     }
     #endregion

@@ -156,19 +156,19 @@ public class SlotController : MonoBehaviour
     /// </summary>
     TrashItem ReturnFirstElement()
     {
-        int tempElement = 0;
-        float nearelement = this.transform.position.y - trashItems[tempElement].transform.position.y;
+        int nearestIndex = 0;
+        float nearestGap = this.transform.position.y - trashItems[nearestIndex].transform.position.y;
         for (int i = 1; i < trashItems.size; i++)
         {
-            float temp = this.transform.position.y - trashItems[i].transform.position.y;
-            if (temp < nearelement)
+            float gap = this.transform.position.y - trashItems[i].transform.position.y;
+            if (gap < nearestGap)
             {
-                nearelement = temp;
-                tempElement = i;
+                nearestGap = gap;
+                nearestIndex = i;
             }
         }
-        var trashItem = trashItems[tempElement];
-        trashItems.RemoveAt(tempElement);
+        var trashItem = trashItems[nearestIndex];
+        trashItems.RemoveAt(nearestIndex);
         return trashItem;
     }
 

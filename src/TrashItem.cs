@@ -163,10 +163,10 @@ public class TrashItem : BaseItem
             var currentGameObject = ReturnNearElement();
             // isMakeHeap is cleared so that no piece comes out as a heap, then restored so the
             // pending flag isn't used up.
-            bool isC = TrashItemManager.Instance.isMakeHeap;
+            bool makeHeap = TrashItemManager.Instance.isMakeHeap;
             TrashItemManager.Instance.isMakeHeap = false;
             var item = CacheManager.Instance.NextItem();
-            TrashItemManager.Instance.isMakeHeap = isC;
+            TrashItemManager.Instance.isMakeHeap = makeHeap;
             item.parent = currentGameObject;
             item.position = transform.position;
             TweenPosition.Begin(item.gameObject, 0.1f, Vector3.zero);
@@ -184,18 +184,18 @@ public class TrashItem : BaseItem
         {
             Debug.Log("Heap transform:" + transform.position.ToString());
         }
-        Transform findElement = spawnList[0];
-        float nearelement = Vector3.Distance(this.transform.position, spawnList[0].position);
+        Transform nearest = spawnList[0];
+        float nearestDistance = Vector3.Distance(this.transform.position, spawnList[0].position);
         for (int i = 1; i < spawnList.size; i++)
         {
-            float temp = Vector3.Distance(this.transform.position, spawnList[i].position);
-            if (temp < nearelement)
+            float distance = Vector3.Distance(this.transform.position, spawnList[i].position);
+            if (distance < nearestDistance)
             {
-                nearelement = temp;
-                findElement = spawnList[i];
+                nearestDistance = distance;
+                nearest = spawnList[i];
             }
         }
-        return findElement;
+        return nearest;
     }
     #endregion
 }

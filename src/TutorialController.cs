@@ -121,7 +121,7 @@ public class TutorialController : MonoBehaviour
 	/// queues. The popup is read from the top of PopupStack, so it must be fetched right after
 	/// OpenPopup.
 	/// </summary>
-	private void LearnToPlayTutorial(TrashItem trashItem, bool DoThis)
+	private void LearnToPlayTutorial(TrashItem trashItem, bool open)
 	{
 		// Takes the item out of play and disables dragging while the game and time scale are
 		// paused. The flag is cleared so this popup shows only once.
@@ -143,7 +143,7 @@ public class TutorialController : MonoBehaviour
 		heapItems.Add(heapitem);
 	}
 
-	private void HeapTutorial(TrashItem heapItem, bool isHeand)
+	private void HeapTutorial(TrashItem heapItem, bool open)
 	{
 		heapItem.CurrentState = ItemState.LearPlayTutorial;
 		heapItem.dragDropItem.enabled = false;
@@ -163,7 +163,7 @@ public class TutorialController : MonoBehaviour
 		toxicItems.Add(toxicitem);
 	}
 
-	private void ToxicTutorial(TrashItem toxicItem, bool isHeand)
+	private void ToxicTutorial(TrashItem toxicItem, bool open)
 	{
 		toxicItem.CurrentState = ItemState.LearPlayTutorial;
 		toxicItem.dragDropItem.enabled = false;

@@ -54,9 +54,9 @@ public class TutorialPopup : Popup {
 	/// Repositioning waits for the scale-in tween to finish and runs once. Without a TweenScale,
 	/// ChangePosition never runs and the target stays where it is.
 	/// </summary>
-	public void ShowTutorial(Transform tarPosition,TutorialPopups popups)
+	public void ShowTutorial(Transform tarPosition,TutorialPopups tutorial)
 	{
-		currentTutorial=popups;
+		currentTutorial=tutorial;
 		TweenScale ts=gameObject.GetComponent<TweenScale>();
 		if (ts != null)
 		{

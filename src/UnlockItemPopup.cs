@@ -57,7 +57,7 @@ public class UnlockItemPopup : Popup
 	}
 
 	private void ShowTrashItem(TrashType typeOfTrash){
-		TrashItemConfig tr=TrashItemManager.Instance.GetConfigTrashItem(typeOfTrash);
+		TrashItemConfig config=TrashItemManager.Instance.GetConfigTrashItem(typeOfTrash);
 		titleDescription.text=Localization.Get("lblTrashItemUnlock");
 		typeItem.text=Localization.Get(typeOfTrash.ToString().ToUpper());
 		typeItemIcon.spriteName="iconUpgrade_"+typeOfTrash.ToString();
@@ -66,10 +66,10 @@ public class UnlockItemPopup : Popup
 		coinsDescr.text=Localization.Get("lbCoins")+":";
 		// Toxic and Heap leave the score and coin labels as they were.
 		if(typeOfTrash!=TrashType.Toxic && typeOfTrash!=TrashType.Heap){
-			scoreItem.text=GameSettings.Instance.GetItemScore(tr.coins).ToString();
-			coinsItem.text=GameSettings.Instance.GetItemCoins(tr.coins).ToString();
+			scoreItem.text=GameSettings.Instance.GetItemScore(config.coins).ToString();
+			coinsItem.text=GameSettings.Instance.GetItemCoins(config.coins).ToString();
 		}
-		itemIcon.spriteName=tr.spriteName;
+		itemIcon.spriteName=config.spriteName;
 	}
 	
 	private void ShowHeart(){
