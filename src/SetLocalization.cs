@@ -11,7 +11,7 @@ public class SetLocalization : MonoBehaviour
 
 	public List<ListLocalizationFiles>	localizationList = new List<ListLocalizationFiles>(0);
 
-	private int i;
+	private int activeIndex;
 	//Dictionary for determining local language of user's smartphones
 	private readonly Dictionary<SystemLanguage, string> systemLanguages = new Dictionary<SystemLanguage, string>
 	{
@@ -38,7 +38,7 @@ public class SetLocalization : MonoBehaviour
 	void SetLocaliz(string lang)
 	{
 		Localization.language = lang;
-		i = localizationList.FindIndex(l => l.localizationFile.name == lang);
+		activeIndex = localizationList.FindIndex(l => l.localizationFile.name == lang);
 		PlayerPrefsExt.SetString("CurrentLanguage", lang);
 		PlayerPrefsExt.Save();
 	}
@@ -52,15 +52,15 @@ public class SetLocalization : MonoBehaviour
 
 	string ReturnLocalization()
 	{
-		// i is the active language's index, so the call picks the file after it. With three files
-		// and the first active the order is 1, 2, 0, 1 and so on.
-		if (++i >= localizationList.Count) 
+		// The call picks the file after the active one. With three files and the first active the
+		// order is 1, 2, 0, 1 and so on.
+		if (++activeIndex >= localizationList.Count) 
 		{
-			return localizationList[i = 0].localizationFile.name;
+			return localizationList[activeIndex = 0].localizationFile.name;
 		} 
 		else
 		{
-			return localizationList[i].localizationFile.name;
+			return localizationList[activeIndex].localizationFile.name;
 		}
 	}
 
